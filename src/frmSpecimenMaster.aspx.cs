@@ -670,27 +670,28 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                 try
                 {
                     dbobj.dbManager.Open();
-                    dbobj.dbManager.CreateParameters(8);
+                    dbobj.dbManager.CreateParameters(9);
                     dbobj.dbManager.AddParameters(0, "@flag", 4, ParameterDirection.Input, 0);
                     dbobj.dbManager.AddParameters(1, "@SpecimenId", intSpecimenId, ParameterDirection.Input, 0);
                     dbobj.dbManager.AddParameters(2, "@SpecimenNm", "", ParameterDirection.Input, 0);
                     dbobj.dbManager.AddParameters(3, "@SpecimenDesc", "", ParameterDirection.Input, 0);
                     dbobj.dbManager.AddParameters(4, "@TestType", 0, ParameterDirection.Input, 0);
-                    dbobj.dbManager.AddParameters(5, "@ResultId", "inoutparam", ParameterDirection.Output, 150);
-                    dbobj.dbManager.AddParameters(6, "@OutParaID", "inoutparam", ParameterDirection.Output, 150);
-                    dbobj.dbManager.AddParameters(7, "@OutParaTable", "inoutparam", ParameterDirection.Output, 150);
+                    dbobj.dbManager.AddParameters(5, "@InputType", "", ParameterDirection.Input, 0);
+                    dbobj.dbManager.AddParameters(6, "@ResultId", "inoutparam", ParameterDirection.Output, 150);
+                    dbobj.dbManager.AddParameters(7, "@OutParaID", "inoutparam", ParameterDirection.Output, 150);
+                    dbobj.dbManager.AddParameters(8, "@OutParaTable", "inoutparam", ParameterDirection.Output, 150);
                     dbobj.dbManager.ExecuteNonQuery(CommandType.StoredProcedure, "sp_tbSpecimenMaster");
                     // For delete, "0" in the result slot means success. Any other value adds the
                     // row's name to the list of rows that were not deleted.
-                    if (dbobj.dbManager.Parameters[5].Value.ToString().Trim() == "0")
+                    if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() == "0")
                     {
-                        if (Convert.ToString(dbobj.dbManager.Parameters[6].Value.ToString().Trim()) != "")
-                        {
-                            newSpecimenid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[6].Value.ToString().Trim()));
-                        }
                         if (Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()) != "")
                         {
-                            stroperation = dbobj.dbManager.Parameters[7].Value.ToString().Trim();
+                            newSpecimenid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()));
+                        }
+                        if (Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()) != "")
+                        {
+                            stroperation = dbobj.dbManager.Parameters[8].Value.ToString().Trim();
                         }
 
                         //AuditTrail
