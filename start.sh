@@ -32,7 +32,6 @@ http {
 }
 CONF
 setsid fastcgi-mono-server4 /applications=/:$PWD/src/ /socket=tcp:127.0.0.1:9000 > /tmp/specimenmaster-fastcgi.log 2>&1 < /dev/null &
-sleep 1
 nginx -c $conf 2> /tmp/specimenmaster-nginx.log || { cat /tmp/specimenmaster-nginx.log; exit 1; }
 # The first request compiles the pages, which takes some seconds.
 for i in $(seq 60); do
