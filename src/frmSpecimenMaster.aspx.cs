@@ -356,9 +356,9 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
             if (dsSpecemen.Tables.Count != 0 && dsSpecemen.Tables[0].Rows.Count != 0)
             {
                 txtUpdateSpecimenNm.Text = Convert.ToString(dsSpecemen.Tables[0].Rows[0]["SpecimenNm"]).Trim();
-                ddlEditTestType.SelectedValue = Convert.ToString(dsSpecemen.Tables[0].Rows[0]["TestType"]).Trim();
+                ddlEditTestType.SelectedIndex = ddlEditTestType.Items.IndexOf(ddlEditTestType.Items.FindByValue(Convert.ToString(dsSpecemen.Tables[0].Rows[0]["TestType"]).Trim()));
                 txtUpdateSpecimenDesc.Text = Convert.ToString(dsSpecemen.Tables[0].Rows[0]["SpecimenDesc"]).Trim();
-                ddlupdateInputType.SelectedItem.Text = Convert.ToString(dsSpecemen.Tables[0].Rows[0]["InputType"]).Trim();
+                ddlupdateInputType.SelectedIndex = ddlupdateInputType.Items.IndexOf(ddlupdateInputType.Items.FindByText(Convert.ToString(dsSpecemen.Tables[0].Rows[0]["InputType"]).Trim()));
 
                 if (ddlupdateInputType.SelectedItem.Text != "Select")
                 {
@@ -491,8 +491,8 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
             dbobj.dbManager.AddParameters(1, "@SpecimenId", Convert.ToInt32(ViewState["SpecimenId"]), ParameterDirection.Input, 0);
             dbobj.dbManager.AddParameters(2, "@SpecimenNm", txtUpdateSpecimenNm.Text, ParameterDirection.Input, 0);
             dbobj.dbManager.AddParameters(3, "@SpecimenDesc", txtUpdateSpecimenDesc.Text, ParameterDirection.Input, 0);
-            // The test type is sent as a fixed 2, whatever is chosen in ddlEditTestType.
-            dbobj.dbManager.AddParameters(4, "@TestType", Convert.ToInt32(2), ParameterDirection.Input, 0);
+            // The chosen test type is sent, or test type 2 while "Select" (index 0) is chosen.
+            dbobj.dbManager.AddParameters(4, "@TestType", ddlEditTestType.SelectedIndex > 0 ? Convert.ToInt32(ddlEditTestType.SelectedValue) : 2, ParameterDirection.Input, 0);
             // The dropdown's text, which is the key such as "InputType4", is what gets stored, not
             // the measurement list.
             dbobj.dbManager.AddParameters(5, "@InputType", ddlupdateInputType.SelectedItem.Text, ParameterDirection.Input, 0);
@@ -549,6 +549,9 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
         }
         catch (Exception ex)
         {
+            string strMessage = "Record Not Updated. ";
+            string script = "<script language=\"javascript\">alert('" + strMessage + "'); </script>";
+            ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", script, false);
         }
 
         finally
@@ -556,6 +559,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
             // The name and description boxes are cleared on every path, including a failed update.
             txtUpdateSpecimenNm.Text = string.Empty;
             txtUpdateSpecimenDesc.Text = string.Empty;
+            dbobj.dbManager.Dispose();
         }
 
     }
@@ -578,8 +582,8 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
             dbobj.dbManager.AddParameters(1, "@SpecimenId", "0", ParameterDirection.Input, 0);
             dbobj.dbManager.AddParameters(2, "@SpecimenNm", txtSpecimenNm.Text, ParameterDirection.Input, 0);
             dbobj.dbManager.AddParameters(3, "@SpecimenDesc", txtSpecimenDesc.Text, ParameterDirection.Input, 0);
-            // The test type is a fixed 2 here as well. ddlAddTestType is not read.
-            dbobj.dbManager.AddParameters(4, "@TestType", Convert.ToInt32(2), ParameterDirection.Input, 0);
+            // The chosen test type is sent, or test type 2 while "Select" (index 0) is chosen.
+            dbobj.dbManager.AddParameters(4, "@TestType", ddlAddTestType.SelectedIndex > 0 ? Convert.ToInt32(ddlAddTestType.SelectedValue) : 2, ParameterDirection.Input, 0);
             dbobj.dbManager.AddParameters(5, "@InputType", ddladdinputtype.SelectedItem.Text, ParameterDirection.Input, 0);
             dbobj.dbManager.AddParameters(6, "@ResultId", "inoutparam", ParameterDirection.Output, 150);
             dbobj.dbManager.AddParameters(7, "@OutParaID", "inoutparam", ParameterDirection.Output, 150);
@@ -632,6 +636,9 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
         }
         catch (Exception ex)
         {
+            strMessage = "Record Not Saved. ";
+            script = "<script language=\"javascript\">alert('" + strMessage + "'); </script>";
+            ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", script, false);
         }
 
         finally

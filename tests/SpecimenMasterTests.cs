@@ -11,6 +11,7 @@ using Xunit;
 public class SpecimenMasterTests
 {
     const string Database = "Server=localhost;Database=lims;User ID=lims;Password=lims";
+    const string Connections = "SELECT COUNT(*) FROM information_schema.PROCESSLIST WHERE USER = 'lims'";
     readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() })
     {
         BaseAddress = new Uri("http://127.0.0.1:8080/")
@@ -71,12 +72,12 @@ public class SpecimenMasterTests
     }
 
     [Fact]
-    public void AddSavesWithAuditAndRefusesExistingName()
+    public void AddSavesWithAuditAndRefusesExistingNameOrTooLongText()
     {
         SignIn();
-        Add("Plate", "Cross sectional Area");
+        Add("Plate", "Cross sectional Area", "3");
         Assert.Equal("Record Saved Successfully.", Alert());
-        Assert.Contains("<td>InputType4</td>", page);
+        Assert.Contains("<td>Impact</td><td>InputType4</td>", page);
         Assert.Equal(new[] { "Plate" }, Names());
         object id = Sql("SELECT SpecimenId FROM tbSpecimenMaster");
         Assert.Matches(@"^7,\d\d/\d\d/\d\d \d\d:\d\d,1," + id + ",tbSpecimenMaster,1,Received$", Audit());
@@ -85,36 +86,52 @@ public class SpecimenMasterTests
         Assert.Equal("TestType Already Exist!", Alert());
         Assert.Equal(new[] { "Plate" }, Names());
         Assert.Equal(1L, Sql("SELECT COUNT(*) FROM tbAuditTrail"));
+
+        Post("txtSpecimenNm", "Sheet", "txtSpecimenDesc", new string('x', 501), "btnSaveSpecimen", "Save");
+        Assert.Equal("Record Not Saved.", Alert());
+        Assert.Equal(new[] { "Plate" }, Names());
     }
 
     [Fact]
     public void ClickingNameFillsEditPopup()
     {
         SignIn();
-        Add("Tube", "Inner Diameter , Outer Diameter");
+        string inputTypes = Options("ddlupdateInputType");
+        Add("Tube", "Inner Diameter , Outer Diameter", "3");
         Post("__EVENTTARGET", Target("Tube"));
         Assert.Contains("value=\"Tube\" name=\"txtUpdateSpecimenNm\"", page);
         Assert.Contains("Tube desc</textarea>", page);
         Assert.Equal("Inner Diameter <br> Outer Diameter", Cell("tdupdateInputType"));
+        Assert.Equal(inputTypes, Options("ddlupdateInputType"));
+        Assert.Equal("InputType3", Selected("ddlupdateInputType"));
+        Assert.Equal("Impact", Selected("ddlEditTestType"));
     }
 
     [Fact]
-    public void UpdateWritesWithAuditAndRefusesNameOfAnother()
+    public void UpdateWritesWithAuditAndRefusesNameOfAnotherOrTooLongText()
     {
         SignIn();
         Add("A");
         Add("B");
         object id = Sql("SELECT SpecimenId FROM tbSpecimenMaster WHERE SpecimenNm = 'A'");
         Post("__EVENTTARGET", Target("A"));
-        Post("txtUpdateSpecimenNm", "A2", "txtUpdateSpecimenDesc", "changed", "btnUpdateSpecimen", "Update");
+        Post("txtUpdateSpecimenNm", "A2", "txtUpdateSpecimenDesc", "changed", "ddlEditTestType", "4", "btnUpdateSpecimen", "Update");
         Assert.Equal("Record Updated Successfully.", Alert());
         Assert.Equal(new[] { "A2", "B" }, Names());
-        Assert.Contains("<td>changed</td>", page);
+        Assert.Contains("<td>changed</td><td>Hardness</td>", page);
         Assert.Matches(",2," + id + ",tbSpecimenMaster,2,Received$", Audit("ActionCategory = 2"));
 
+        // Refused and failed updates give their connection back: three kept ones would need a new one.
+        object connections = Sql(Connections);
         Post("__EVENTTARGET", Target("A2"));
         Post("txtUpdateSpecimenNm", "B", "txtUpdateSpecimenDesc", "changed", "btnUpdateSpecimen", "Update");
         Assert.Equal("TestType Already Exist!", Alert());
+        Post("__EVENTTARGET", Target("A2"));
+        Post("txtUpdateSpecimenNm", "B", "txtUpdateSpecimenDesc", "changed", "btnUpdateSpecimen", "Update");
+        Post("__EVENTTARGET", Target("A2"));
+        Post("txtUpdateSpecimenNm", "A3", "txtUpdateSpecimenDesc", new string('x', 501), "btnUpdateSpecimen", "Update");
+        Assert.Equal("Record Not Updated.", Alert());
+        Assert.True((long)Sql(Connections) <= (long)connections);
         Open();
         Assert.Equal(new[] { "A2", "B" }, Names());
     }
@@ -197,9 +214,9 @@ public class SpecimenMasterTests
         page = client.GetStringAsync("frmSpecimenMaster.aspx").Result;
     }
 
-    void Add(string name, string inputType = "Select")
+    void Add(string name, string inputType = "Select", string testType = "Select")
     {
-        Post("txtSpecimenNm", name, "txtSpecimenDesc", name + " desc", "ddladdinputtype", inputType, "btnSaveSpecimen", "Save");
+        Post("txtSpecimenNm", name, "txtSpecimenDesc", name + " desc", "ddladdinputtype", inputType, "ddlAddTestType", testType, "btnSaveSpecimen", "Save");
     }
 
     void Post(params string[] fields)
@@ -249,5 +266,11 @@ public class SpecimenMasterTests
     {
         string select = Regex.Match(page, "name=\"" + list + "\".*?</select>", RegexOptions.Singleline).Value;
         return string.Join(",", Regex.Matches(select, ">([^<]*)</option>").Select(m => m.Groups[1].Value));
+    }
+
+    string Selected(string list)
+    {
+        string select = Regex.Match(page, "name=\"" + list + "\".*?</select>", RegexOptions.Singleline).Value;
+        return Regex.Match(select, "selected=\"selected\"[^>]*>([^<]*)<").Groups[1].Value;
     }
 }
