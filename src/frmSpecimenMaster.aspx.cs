@@ -520,9 +520,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                 //AuditTrail
                 clsFunction objFunction = new clsFunction();
                 DateTime curr = DateTime.Now;
-                // Hours use a 12-hour clock with no AM/PM. Both 02:05 and 14:05 are logged as
-                // "02:05".
-                string audittime = curr.ToString("MM/dd/yy hh:mm");
+                string audittime = curr.ToString("MM/dd/yy HH:mm");
                 objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), audittime, Convert.ToInt32(clsFunction.eActionCategory.SpecimenUpdate), newSpecimenid, stroperation, Convert.ToInt32(clsFunction.eActionComment.SpecimenUpdated), "Received"); //"Recived" status = 0 because many types of status formaster unit so we are passing Recived status directly
                 
                 ViewState["SpecimenId"] = "";
@@ -605,7 +603,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                 //AuditTrail
                 clsFunction objFunction = new clsFunction();
                 DateTime curr = DateTime.Now;
-                string audittime = curr.ToString("MM/dd/yy hh:mm");
+                string audittime = curr.ToString("MM/dd/yy HH:mm");
                 objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), audittime, Convert.ToInt32(clsFunction.eActionCategory.SpecimenAdd), newSpecimenid, stroperation, Convert.ToInt32(clsFunction.eActionComment.SpecimenSaved), "Received"); //"Recived" status = 0 because many types of status formaster unit so we are passing Recived status directly
 
                 
@@ -704,7 +702,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                         //AuditTrail
                         clsFunction objFunction = new clsFunction();
                         DateTime curr = DateTime.Now;
-                        string audittime = curr.ToString("MM/dd/yy hh:mm");
+                        string audittime = curr.ToString("MM/dd/yy HH:mm");
                         objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), audittime, Convert.ToInt32(clsFunction.eActionCategory.SpecimenDelete), newSpecimenid, stroperation, Convert.ToInt32(clsFunction.eActionComment.SpecimenDeleted), "Received"); //"Recived" status = 0 because many types of status formaster unit so we are passing Recived status directly
                     
                     }
