@@ -38,7 +38,7 @@
                 <Columns>
                     <asp:TemplateField HeaderText="Specimen" SortExpression="SpecimenNm">
                         <ItemTemplate>
-                            <asp:LinkButton ID="lnkbtnSpecimenegoryName" runat="server" CommandName="View"
+                            <asp:LinkButton ID="lnkbtnSpecimenName" runat="server" CommandName="View"
                                 CommandArgument='<%# Eval("SpecimenId") %>' Text='<%# Eval("SpecimenNm") %>' />
                         </ItemTemplate>
                     </asp:TemplateField>

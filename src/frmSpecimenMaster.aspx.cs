@@ -36,7 +36,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
             // This must be set before any handler reads sortOrder, because the getter calls
             // ToString on this entry.
             ViewState["sortOrder"] = "";
-            BindSpecimeneData("", "");
+            BindSpecimenData("", "");
             ViewState["SpecimenID"] = "";
             AddInputtype();
             EditInputtype();
@@ -265,7 +265,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
 
     }
 
-    private void BindSpecimeneData(string sortExp, string sortDir)
+    private void BindSpecimenData(string sortExp, string sortDir)
     {
         try
         {
@@ -339,7 +339,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
     {
         try
         {
-            DataSet dsSpecemen = new DataSet();
+            DataSet dsSpecimen = new DataSet();
 
             dbobj.dbManager.Open();
             dbobj.dbManager.CreateParameters(9);
@@ -352,24 +352,24 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
             dbobj.dbManager.AddParameters(6, "@ResultId", "inoutparam", ParameterDirection.Output, 150);
             dbobj.dbManager.AddParameters(7, "@OutParaID", "inoutparam", ParameterDirection.Output, 150);
             dbobj.dbManager.AddParameters(8, "@OutParaTable", "inoutparam", ParameterDirection.Output, 150);
-            dsSpecemen = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbSpecimenMaster");
-            if (dsSpecemen.Tables.Count != 0 && dsSpecemen.Tables[0].Rows.Count != 0)
+            dsSpecimen = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbSpecimenMaster");
+            if (dsSpecimen.Tables.Count != 0 && dsSpecimen.Tables[0].Rows.Count != 0)
             {
-                txtUpdateSpecimenNm.Text = Convert.ToString(dsSpecemen.Tables[0].Rows[0]["SpecimenNm"]).Trim();
-                ddlEditTestType.SelectedIndex = ddlEditTestType.Items.IndexOf(ddlEditTestType.Items.FindByValue(Convert.ToString(dsSpecemen.Tables[0].Rows[0]["TestType"]).Trim()));
-                txtUpdateSpecimenDesc.Text = Convert.ToString(dsSpecemen.Tables[0].Rows[0]["SpecimenDesc"]).Trim();
-                ddlupdateInputType.SelectedIndex = ddlupdateInputType.Items.IndexOf(ddlupdateInputType.Items.FindByText(Convert.ToString(dsSpecemen.Tables[0].Rows[0]["InputType"]).Trim()));
+                txtUpdateSpecimenNm.Text = Convert.ToString(dsSpecimen.Tables[0].Rows[0]["SpecimenNm"]).Trim();
+                ddlEditTestType.SelectedIndex = ddlEditTestType.Items.IndexOf(ddlEditTestType.Items.FindByValue(Convert.ToString(dsSpecimen.Tables[0].Rows[0]["TestType"]).Trim()));
+                txtUpdateSpecimenDesc.Text = Convert.ToString(dsSpecimen.Tables[0].Rows[0]["SpecimenDesc"]).Trim();
+                ddlupdateInputType.SelectedIndex = ddlupdateInputType.Items.IndexOf(ddlupdateInputType.Items.FindByText(Convert.ToString(dsSpecimen.Tables[0].Rows[0]["InputType"]).Trim()));
 
                 if (ddlupdateInputType.SelectedItem.Text != "Select")
                 {
 
                     // getPara turns a stored key such as "InputType1" into its measurement list,
                     // and returns "" for any other text.
-                    string Add = getPara(ddlupdateInputType.SelectedItem.Text);
+                    string strparameters = getPara(ddlupdateInputType.SelectedItem.Text);
 
                     // Each comma becomes a line break, so "Width , ThickNess" shows as "Width <br>
                     // ThickNess".
-                    tdupdateInputType.InnerHtml = Add.Replace(",", "<br>");
+                    tdupdateInputType.InnerHtml = strparameters.Replace(",", "<br>");
                 }
 
                 // The edit panel is refreshed explicitly so that the filled fields reach the
@@ -442,7 +442,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
         // The page index is set before rebinding so the grid shows the requested page. Paging
         // passes no sort column, so the list returns to the procedure's order.
         gdvSpecimens.PageIndex = e.NewPageIndex;
-        BindSpecimeneData("", sortOrder);
+        BindSpecimenData("", sortOrder);
     }
     protected void gdvSpecimens_RowCommand(object sender, GridViewCommandEventArgs e)
     {
@@ -460,7 +460,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
     {
         // The direction comes from the toggling getter, so clicking a header again reverses the
         // order.
-        BindSpecimeneData(e.SortExpression, sortOrder);
+        BindSpecimenData(e.SortExpression, sortOrder);
     }
     protected void gdvSpecimens_RowCreated(object sender, GridViewRowEventArgs e)
     {
@@ -530,7 +530,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                 strMessage = "Record Updated Successfully. ";
                 script = "<script language=\"javascript\">alert('" + strMessage + "'); </script>";
                 ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", script, false);
-                BindSpecimeneData("", sortOrder);
+                BindSpecimenData("", sortOrder);
             }
             else if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() == "2")
             {
@@ -612,7 +612,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                 strMessage = "Record Saved Successfully. ";
                 script = "<script language=\"javascript\">alert('" + strMessage + "'); </script>";
                 ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", script, false);
-                BindSpecimeneData("", sortOrder);
+                BindSpecimenData("", sortOrder);
 
             }
             else if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() == "2")
@@ -627,7 +627,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
 
             // The grid is rebound on every outcome, so the list reflects the database even after a
             // duplicate.
-            BindSpecimeneData("", sortOrder);
+            BindSpecimenData("", sortOrder);
             btnCancel.Style.Add("Display", "");
             btnSaveSpecimen.Style.Add("Display", "");
 
@@ -641,7 +641,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
 
         finally
         {
-            BindSpecimeneData("", sortOrder);
+            BindSpecimenData("", sortOrder);
             txtSpecimenNm.Text = string.Empty;
             txtSpecimenDesc.Text = string.Empty;
            
@@ -709,11 +709,11 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                     else if (specimenName == "")
                     {
                         // Names are joined with commas. For example, two failures give "A,B".
-                        specimenName = ((LinkButton)gRow.FindControl("lnkbtnSpecimenegoryName")).Text;
+                        specimenName = ((LinkButton)gRow.FindControl("lnkbtnSpecimenName")).Text;
                     }
                     else
                     {
-                        specimenName = specimenName + "," + ((LinkButton)gRow.FindControl("lnkbtnSpecimenegoryName")).Text;
+                        specimenName = specimenName + "," + ((LinkButton)gRow.FindControl("lnkbtnSpecimenName")).Text;
                     }
                 }
                 catch (Exception ex)
@@ -737,7 +737,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
         }
         script = "<script language=\"javascript\">alert('" + strMessage + "'); </script>";
         ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", script, false);
-        BindSpecimeneData("", sortOrder);
+        BindSpecimenData("", sortOrder);
     }
 
     #endregion
@@ -750,10 +750,10 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
     {
         if (ddladdinputtype.SelectedIndex > 0)
         {
-            string strprameters = ddladdinputtype.SelectedValue;
+            string strparameters = ddladdinputtype.SelectedValue;
            
 
-            tdinputtype.InnerHtml = strprameters.Replace(",", "<br>");
+            tdinputtype.InnerHtml = strparameters.Replace(",", "<br>");
              
 
         }
@@ -766,10 +766,10 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
     {
         if (ddlupdateInputType.SelectedIndex > 0)
         {
-            string strprameters = ddlupdateInputType.SelectedValue;
+            string strparameters = ddlupdateInputType.SelectedValue;
 
 
-            tdupdateInputType.InnerHtml = strprameters.Replace(",", "<br>");
+            tdupdateInputType.InnerHtml = strparameters.Replace(",", "<br>");
 
         }
     }

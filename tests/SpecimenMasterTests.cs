@@ -239,7 +239,7 @@ public class SpecimenMasterTests
 
     string[] Names()
     {
-        return Regex.Matches(page, "lnkbtnSpecimenegoryName_\\d+\" href=\"[^\"]*\">([^<]*)</a>").Select(m => m.Groups[1].Value).ToArray();
+        return Regex.Matches(page, "lnkbtnSpecimenName_\\d+\" href=\"[^\"]*\">([^<]*)</a>").Select(m => m.Groups[1].Value).ToArray();
     }
 
     string Target(string name)
@@ -249,7 +249,7 @@ public class SpecimenMasterTests
 
     string Tick(string name)
     {
-        return Target(name).Replace("lnkbtnSpecimenegoryName", "Chk");
+        return Target(name).Replace("lnkbtnSpecimenName", "Chk");
     }
 
     string Alert()
