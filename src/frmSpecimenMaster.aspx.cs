@@ -448,7 +448,7 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
     {
         // CommandArgument carries the specimen id. It is kept in ViewState so the update click on
         // a later postback knows which row to write.
-        if (e.CommandName.ToString().Trim() == "View")
+        if (e.CommandName.Trim() == "View")
         {
             int specimenId = Convert.ToInt32(e.CommandArgument);
             ViewState["SpecimenId"] = Convert.ToString(specimenId);
@@ -508,19 +508,18 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
             {
                 // The id and operation are taken only when non-empty. Otherwise the fields keep
                 // their initial values of 0 and "".
-                if (Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()) != "")
+                if (dbobj.dbManager.Parameters[7].Value.ToString().Trim() != "")
                 {
-                    newSpecimenid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()));
+                    newSpecimenid = Convert.ToInt32(dbobj.dbManager.Parameters[7].Value.ToString().Trim());
                 }
-                if (Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()) != "")
+                if (dbobj.dbManager.Parameters[8].Value.ToString().Trim() != "")
                 {
                     stroperation = dbobj.dbManager.Parameters[8].Value.ToString().Trim();
                 }
 
                 //AuditTrail
                 clsFunction objFunction = new clsFunction();
-                DateTime curr = DateTime.Now;
-                string audittime = curr.ToString("MM/dd/yy HH:mm");
+                string audittime = DateTime.Now.ToString("MM/dd/yy HH:mm");
                 objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), audittime, Convert.ToInt32(clsFunction.eActionCategory.SpecimenUpdate), newSpecimenid, stroperation, Convert.ToInt32(clsFunction.eActionComment.SpecimenUpdated), "Received"); //"Recived" status = 0 because many types of status formaster unit so we are passing Recived status directly
                 
                 ViewState["SpecimenId"] = "";
@@ -591,19 +590,18 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
 
             if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() == "1")
             {
-                if (Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()) != "")
+                if (dbobj.dbManager.Parameters[7].Value.ToString().Trim() != "")
                 {
-                    newSpecimenid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()));
+                    newSpecimenid = Convert.ToInt32(dbobj.dbManager.Parameters[7].Value.ToString().Trim());
                 }
-                if (Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()) != "")
+                if (dbobj.dbManager.Parameters[8].Value.ToString().Trim() != "")
                 {
                     stroperation = dbobj.dbManager.Parameters[8].Value.ToString().Trim();
                 }
 
                 //AuditTrail
                 clsFunction objFunction = new clsFunction();
-                DateTime curr = DateTime.Now;
-                string audittime = curr.ToString("MM/dd/yy HH:mm");
+                string audittime = DateTime.Now.ToString("MM/dd/yy HH:mm");
                 objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), audittime, Convert.ToInt32(clsFunction.eActionCategory.SpecimenAdd), newSpecimenid, stroperation, Convert.ToInt32(clsFunction.eActionComment.SpecimenSaved), "Received"); //"Recived" status = 0 because many types of status formaster unit so we are passing Recived status directly
 
                 
@@ -690,19 +688,18 @@ public partial class MasterForms_frmSpecimenMaster : System.Web.UI.Page
                     // row's name to the list of rows that were not deleted.
                     if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() == "0")
                     {
-                        if (Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[7].Value.ToString().Trim() != "")
                         {
-                            newSpecimenid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[7].Value.ToString().Trim()));
+                            newSpecimenid = Convert.ToInt32(dbobj.dbManager.Parameters[7].Value.ToString().Trim());
                         }
-                        if (Convert.ToString(dbobj.dbManager.Parameters[8].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[8].Value.ToString().Trim() != "")
                         {
                             stroperation = dbobj.dbManager.Parameters[8].Value.ToString().Trim();
                         }
 
                         //AuditTrail
                         clsFunction objFunction = new clsFunction();
-                        DateTime curr = DateTime.Now;
-                        string audittime = curr.ToString("MM/dd/yy HH:mm");
+                        string audittime = DateTime.Now.ToString("MM/dd/yy HH:mm");
                         objFunction.Insert_AuditData(Convert.ToInt32(Session["UserId"]), audittime, Convert.ToInt32(clsFunction.eActionCategory.SpecimenDelete), newSpecimenid, stroperation, Convert.ToInt32(clsFunction.eActionComment.SpecimenDeleted), "Received"); //"Recived" status = 0 because many types of status formaster unit so we are passing Recived status directly
                     
                     }
